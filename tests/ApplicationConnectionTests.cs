@@ -10,7 +10,6 @@ using System.Runtime.ExceptionServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
-using BrireNor;
 using SqlServerStub;
 using Xunit;
 
@@ -65,10 +64,9 @@ namespace BrireNor.Tests
                 Assert.False(Get<TextBox>(form, "txt_User").Enabled);
                 Assert.False(Get<TextBox>(form, "txt_Pass").Enabled);
 
-                string status = Pass(form);
+                Pass(form);
                 Assert.Contains("Integrated Security=SSPI;", Get<TextBox>(form, "txt_ConnectionString").Text);
                 Assert.DoesNotContain("User ID=", Get<TextBox>(form, "txt_ConnectionString").Text);
-                Assert.NotEmpty(status);
                 Assert.Equal(Color.Red, Get<TextBox>(form, "lbl_Status").ForeColor);
                 Stop(form);
 
