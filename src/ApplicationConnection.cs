@@ -18,7 +18,7 @@ namespace BrireNor
         /// </summary>
         bool isrunning = false;
         /// <summary>
-        /// Shared by the Start loop and the database listing; whichever ran last wins.
+        /// Built by the Start button and used by every pass of its loop.
         /// </summary>
         string connectionString;
 
@@ -117,7 +117,7 @@ namespace BrireNor
             cmbx_Databases.DataSource = null;
 
             // Create Connection string
-            connectionString = "Provider=SQLNCLI11.1;";
+            string connectionString = "Provider=SQLNCLI11.1;";
             connectionString = string.Format("Data Source={0};", txt_DataSource.Text);
             if (chkbx_WindowsAuth.Checked)
                 connectionString += "Integrated Security=SSPI;";
@@ -192,6 +192,8 @@ namespace BrireNor
             }
             catch (ArgumentException ex)
             {
+                results.Successful = false;
+                results.Message = ex.Message;
                 // Only this exact message text gets the dedicated warning. Any other argument
                 // error, such as a malformed connection string, shows its own text.
                 if (ex.Message == "Keyword not supported: 'applicationintent'.")
@@ -227,8 +229,7 @@ namespace BrireNor
             {
                 WorkerVariables workVar = new WorkerVariables();
                 // The workload is read again on every pass, so changing it mid-run affects the
-                // next pass. connectionString is the shared field, so entering the database list
-                // while running also changes the string later passes use.
+                // next pass. The connection string stays the one that Start built.
                 workVar.IsReadWrite = (cmbx_Workload.SelectedItem == "Read/Write");
                 workVar.connectionString = connectionString;
 
@@ -289,6 +290,8 @@ namespace BrireNor
             }
             catch (ArgumentException ex)
             {
+                results.Successful = false;
+                results.Message = ex.Message;
                 if(ex.Message == "Keyword not supported: 'applicationintent'.")
                     MessageBox.Show(@"This application requires the SQL Server 2012 Client to use Readonly connections.", "Missing Feature", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 else

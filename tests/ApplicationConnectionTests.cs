@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Configuration;
 using System.Drawing;
@@ -131,6 +132,12 @@ namespace BrireNor.Tests
                 form.ActiveControl = databases;
                 Until(() => databases.Items.Count > 0);
                 Assert.Equal(new[] { "master", StandIn.Setting("DefaultDatabase") }, databases.Items.Cast<string>());
+
+                // A string the client rejects shows its text in red.
+                Get<TextBox>(form, "txt_Pass").Text = "Brire;2026";
+                form.ActiveControl = Get<TextBox>(form, "txt_Pass");
+                form.ActiveControl = databases;
+                Assert.StartsWith("Keyword not supported", NextPass(form));
             });
         }
 
@@ -148,6 +155,19 @@ namespace BrireNor.Tests
 
                 // Mono's SqlClient repeats the server's message on a second line.
                 Assert.StartsWith(string.Format(message, StandIn.Setting("DefaultLogin")), Pass(form));
+                Assert.Equal(Color.Red, Get<TextBox>(form, "lbl_Status").ForeColor);
+                Stop(form);
+            });
+        }
+
+        [Fact]
+        public void AStringTheClientRejects_ShowsInRed()
+        {
+            InWindow(form =>
+            {
+                // A semicolon in the password breaks the string; each pass also shows the client's text in a dialog.
+                Get<TextBox>(form, "txt_Pass").Text = "Brire;2026";
+                Assert.StartsWith("Keyword not supported", Pass(form));
                 Assert.Equal(Color.Red, Get<TextBox>(form, "lbl_Status").ForeColor);
                 Stop(form);
             });
@@ -189,12 +209,17 @@ namespace BrireNor.Tests
             return (T)form.Controls[name];
         }
 
+        /// <summary>Dialogs that a worker showed and Until closed.</summary>
+        static readonly HashSet<Form> dismissed = new HashSet<Form>();
+
         static void Until(Func<bool> condition)
         {
             DateTime end = DateTime.Now.AddSeconds(30);
             while (!condition())
             {
                 Assert.True(DateTime.Now < end, "timed out");
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => !(f is ApplicationConnection) && dismissed.Add(f)).ToList())
+                    dialog.BeginInvoke(new Action(dialog.Close));
                 Pump(TimeSpan.FromMilliseconds(10));
             }
         }
