@@ -144,7 +144,9 @@ namespace BrireNor.Tests
         [Theory]
         [InlineData("wrong", null, "Login failed for user '{0}'.")]
         [InlineData(null, "master", "Invalid object name 'InsertCount'.")]
-        public void ServerErrors_ShowInRed(string password, string database, string message)
+        // A semicolon in the password breaks the string the client parses; each pass also shows a dialog.
+        [InlineData("Brire;2026", null, "Keyword not supported")]
+        public void FailedConnections_ShowInRed(string password, string database, string message)
         {
             InWindow(form =>
             {
@@ -155,19 +157,6 @@ namespace BrireNor.Tests
 
                 // Mono's SqlClient repeats the server's message on a second line.
                 Assert.StartsWith(string.Format(message, StandIn.Setting("DefaultLogin")), Pass(form));
-                Assert.Equal(Color.Red, Get<TextBox>(form, "lbl_Status").ForeColor);
-                Stop(form);
-            });
-        }
-
-        [Fact]
-        public void AStringTheClientRejects_ShowsInRed()
-        {
-            InWindow(form =>
-            {
-                // A semicolon in the password breaks the string; each pass also shows the client's text in a dialog.
-                Get<TextBox>(form, "txt_Pass").Text = "Brire;2026";
-                Assert.StartsWith("Keyword not supported", Pass(form));
                 Assert.Equal(Color.Red, Get<TextBox>(form, "lbl_Status").ForeColor);
                 Stop(form);
             });
