@@ -37,7 +37,7 @@ namespace BrireNor
             this.nud_Timeout = new System.Windows.Forms.NumericUpDown();
             this.label6 = new System.Windows.Forms.Label();
             this.chkbx_ReadWrite = new System.Windows.Forms.CheckBox();
-            this.checkBox2 = new System.Windows.Forms.CheckBox();
+            this.chkbx_DisablePooling = new System.Windows.Forms.CheckBox();
             ((System.ComponentModel.ISupportInitialize)(this.nud_Timeout)).BeginInit();
             this.SuspendLayout();
             // 
@@ -155,7 +155,7 @@ namespace BrireNor
             this.cmbx_Databases.Name = "cmbx_Databases";
             this.cmbx_Databases.Size = new System.Drawing.Size(146, 21);
             this.cmbx_Databases.TabIndex = 6;
-            this.cmbx_Databases.Enter += new System.EventHandler(this.comboBox1_Enter);
+            this.cmbx_Databases.Enter += new System.EventHandler(this.cmbx_Databases_Enter);
             // 
             // label4
             // 
@@ -251,23 +251,23 @@ namespace BrireNor
             this.chkbx_ReadWrite.UseVisualStyleBackColor = true;
             this.chkbx_ReadWrite.CheckedChanged += new System.EventHandler(this.chkbx_ReadWrite_CheckedChanged);
             // 
-            // checkBox2
+            // chkbx_DisablePooling
             // 
-            this.checkBox2.AutoSize = true;
-            this.checkBox2.Location = new System.Drawing.Point(83, 165);
-            this.checkBox2.Margin = new System.Windows.Forms.Padding(2);
-            this.checkBox2.Name = "checkBox2";
-            this.checkBox2.Size = new System.Drawing.Size(156, 17);
-            this.checkBox2.TabIndex = 20;
-            this.checkBox2.Text = "Disable Connection Pooling";
-            this.checkBox2.UseVisualStyleBackColor = true;
+            this.chkbx_DisablePooling.AutoSize = true;
+            this.chkbx_DisablePooling.Location = new System.Drawing.Point(83, 165);
+            this.chkbx_DisablePooling.Margin = new System.Windows.Forms.Padding(2);
+            this.chkbx_DisablePooling.Name = "chkbx_DisablePooling";
+            this.chkbx_DisablePooling.Size = new System.Drawing.Size(156, 17);
+            this.chkbx_DisablePooling.TabIndex = 20;
+            this.chkbx_DisablePooling.Text = "Disable Connection Pooling";
+            this.chkbx_DisablePooling.UseVisualStyleBackColor = true;
             // 
             // ApplicationConnection
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(341, 448);
-            this.Controls.Add(this.checkBox2);
+            this.Controls.Add(this.chkbx_DisablePooling);
             this.Controls.Add(this.chkbx_ReadWrite);
             this.Controls.Add(this.label6);
             this.Controls.Add(this.nud_Timeout);
@@ -320,6 +320,6 @@ namespace BrireNor
         private System.Windows.Forms.NumericUpDown nud_Timeout;
         private System.Windows.Forms.Label label6;
         private System.Windows.Forms.CheckBox chkbx_ReadWrite;
-        private System.Windows.Forms.CheckBox checkBox2;
+        private System.Windows.Forms.CheckBox chkbx_DisablePooling;
     }
 }

@@ -87,7 +87,7 @@ namespace BrireNor
                     connectionString += "ApplicationIntent=ReadOnly;";
                 if (chkbx_ReadWrite.Checked)
                     connectionString += "ApplicationIntent=ReadWrite;";
-                if (checkBox2.Checked)
+                if (chkbx_DisablePooling.Checked)
                     connectionString += "Pooling=False;";
                 if (chkbx_MultiSubnet.Checked)
                     connectionString += "MultiSubnetFailover=True;";
@@ -112,7 +112,7 @@ namespace BrireNor
             }
         }
 
-        private void comboBox1_Enter(object sender, EventArgs e)
+        private void cmbx_Databases_Enter(object sender, EventArgs e)
         {
             cmbx_Databases.DataSource = null;
 

@@ -98,7 +98,7 @@ namespace BrireNor.Tests
             InWindow(form =>
             {
                 Get<CheckBox>(form, "chkbx_" + intent).Checked = true;
-                Get<CheckBox>(form, "checkBox2").Checked = true;
+                Get<CheckBox>(form, "chkbx_DisablePooling").Checked = true;
                 Get<CheckBox>(form, "chkbx_MultiSubnet").Checked = true;
                 Get<ComboBox>(form, "cmbx_Workload").SelectedItem = workload;
 
