@@ -80,7 +80,7 @@ namespace BrireNor
                 else
                     connectionString += string.Format("User ID={0};Password={1};", txt_User.Text, txt_Pass.Text);
                 if (cmbx_Databases.Text != string.Empty)
-                    connectionString += string.Format("Initial Catalog={0};", cmbx_Databases.Text.ToString());
+                    connectionString += string.Format("Initial Catalog={0};", cmbx_Databases.Text);
                 // For example, a timeout of 15 appends "Connect Timeout=15;".
                 connectionString += string.Format("Connect Timeout={0};", nud_Timeout.Value);
                 if(chkbx_ReadOnly.Checked)
@@ -126,7 +126,7 @@ namespace BrireNor
             // Whatever text the box currently holds is also used as the catalog for the listing
             // connection.
             if (cmbx_Databases.Text != string.Empty)
-                connectionString += string.Format("Initial Catalog={0};", cmbx_Databases.Text.ToString());
+                connectionString += string.Format("Initial Catalog={0};", cmbx_Databases.Text);
             connectionString += string.Format("Connect Timeout={0};", nud_Timeout.Value);
             // Unlike the Start string, this one never adds ReadWrite intent or Pooling=False.
             if (chkbx_ReadOnly.Checked)
@@ -149,12 +149,11 @@ namespace BrireNor
             // spacing between connection attempts.
             Thread.Sleep(100);
 
-            string connectString = workVar.connectionString;
             ConnectionResults results = new ConnectionResults();
             results.Successful = true;
             try
             {
-                using (SqlConnection conn = new SqlConnection(connectString))
+                using (SqlConnection conn = new SqlConnection(workVar.connectionString))
                 {
                     string sql;
 
@@ -214,7 +213,7 @@ namespace BrireNor
             ConnectionResults results = e.Result as ConnectionResults;
             if (results.Successful)
             {
-                lbl_Status.Text = String.Format("Connected to {0} with {1} rows.", results.Message as string, results.RowCount);
+                lbl_Status.Text = String.Format("Connected to {0} with {1} rows.", results.Message, results.RowCount);
                 lbl_Status.Font = new Font("Microsoft Sans Serif", 12, FontStyle.Bold, GraphicsUnit.Point, 0);
                 lbl_Status.ForeColor = Color.DarkGreen;
             }
@@ -243,8 +242,7 @@ namespace BrireNor
             if (results.Successful)
             {
                 // A successful listing always stores a List<string> in Message.
-                List<string> dbNames = results.Message as List<string>;
-                cmbx_Databases.DataSource = dbNames;
+                cmbx_Databases.DataSource = results.Message;
             }
             else
             {
@@ -256,12 +254,11 @@ namespace BrireNor
 
         private void backgroundWorker2_DoWork(object sender, DoWorkEventArgs e)
         {
-            string connectString = e.Argument as string;
             ConnectionResults results = new ConnectionResults();
             results.Successful = true;
             try
             {
-                using (SqlConnection conn = new SqlConnection(connectString))
+                using (SqlConnection conn = new SqlConnection(e.Argument as string))
                 {
                     try
                     {
